@@ -16,7 +16,7 @@ namespace RALMEDEX.Utilities
             double mx = data.Max();
             double mn = data.Min();
 
-            double maxValue = mx > Math.Abs(mn) ? mx : mn;
+            double maxValue = mx > System.Math.Abs(mn) ? mx : mn;
 
             // this gives us the index of the element with the
             // highest absolute value .... but there is a catch
@@ -34,7 +34,7 @@ namespace RALMEDEX.Utilities
             double mx = data.Max();
             double mn = data.Min();
 
-            double result = mx > Math.Abs(mn) ? mx : mn;
+            double result = mx > System.Math.Abs(mn) ? mx : mn;
 
             return result;
 
@@ -68,7 +68,7 @@ namespace RALMEDEX.Utilities
             for (int i = 0; i < data.Length;)
             {
                 // The absolute value lets negative pulses compete with positive ones.
-                t_data.Add((ulong)i, Math.Abs(Integral.DefIntegral(data.Skip(i).Take(sampleSize).ToArray(), 0, Int32.MaxValue)));
+                t_data.Add((ulong)i, System.Math.Abs(Integral.DefIntegral(data.Skip(i).Take(sampleSize).ToArray(), 0, Int32.MaxValue)));
                 i += sampleSize;
 
                 if (i > data.Length)
