@@ -80,10 +80,10 @@ namespace RALMEDEX.Utilities
             /// <summary>
             /// Provides the collection of items affected by the list modification
             /// </summary>
-            private IEnumerable<T> Items
+            public IEnumerable<T> Items
             {
                 get;
-                set;
+                private set;
             }
         }
         #endregion //public class

@@ -93,19 +93,19 @@ namespace RALMEDEX.Utilities
                 // first.
                 var averagedValues = new double[arrayElementCount];
                 // have to compensate for pre-trigger timing ...
-                Int64 arrayIndexOffset = (Int64)((this.PreTriggerTimeSec + this.BeginTimeSec) * this.SampleRateHz);
+                Int64 arrayIndexOffset = (Int64)((this.BeginTimeSec - this.PreTriggerTimeSec) * this.SampleRateHz);
                 // since UInt64 is being used to index the arrays, it can never hold a negative number ...
                 if (0 > arrayIndexOffset)
                 {
-                    // Example: pre-trigger -10 s with begin 0 s at 100 Hz gives an offset of
-                    // -1000, which is rejected here. The window has to start at or after the first
+                    // Example: pre-trigger -10 s with begin -11 s at 100 Hz gives an offset of
+                    // -100, which is rejected here. The window has to start at or after the first
                     // sample.
                     throw new WindowDoesNotExistException("the specified averaging window (" + this.BeginTimeSec.ToString() + "s to " + this.EndTimeSec.ToString() + "s) does not exist in the specified data set");
                 }
 
                 try
                 {
-                    // The index is window position plus offset. Pre-trigger 10 s and begin 0 s at
+                    // The index is window position plus offset. Pre-trigger -10 s and begin 0 s at
                     // 100 Hz give offset 1000, so a 0 s to 2 s window reads elements 1000 to 1200.
                     for (UInt64 idxPos = 0; idxPos < arrayElementCount; idxPos++)
                     {
@@ -122,7 +122,7 @@ namespace RALMEDEX.Utilities
                     throw new WindowDoesNotExistException("the specified averaging window lies outside of the supplied data");
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 // Every failure leaves as Exceptional.Exception, including the
                 // WindowDoesNotExistException thrown above. Callers that need to tell a missing
@@ -145,7 +145,7 @@ namespace RALMEDEX.Utilities
                 UInt64 arrayElementCount = (UInt64)((this.EndTimeSec - this.BeginTimeSec) * this.SampleRateHz) + 1; // +1 because every sample counts ...
                 var averagedValues = new double[arrayElementCount];
                 // have to compensate for pre-trigger timing ...
-                Int64 arrayIndexOffset = (Int64)((this.PreTriggerTimeSec + this.BeginTimeSec) * this.SampleRateHz);
+                Int64 arrayIndexOffset = (Int64)((this.BeginTimeSec - this.PreTriggerTimeSec) * this.SampleRateHz);
                 // since UInt64 is being used to index the arrays, it can never hold a negative number ...
                 if (0 > arrayIndexOffset)
                 {
@@ -165,7 +165,7 @@ namespace RALMEDEX.Utilities
                     throw new WindowDoesNotExistException("the specified averaging window lies outside of the supplied data");
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 // As in the short overload, a missing window reaches callers only as the inner
                 // exception.

@@ -39,13 +39,10 @@ namespace RALMEDEX.Utilities.DotNetProgrammingConstructs
         /// </summary>
         /// <param name="value">Potential value.</param>
         /// <returns>A description as to why the value was accepted or not.</returns>
-        public string GetInvalidValueDescription(int value)
+        public override string GetInvalidValueDescription(double value)
         {
             try
             {
-                // The int argument is widened to double for these comparisons. The constructor
-                // passes a double initialValue, so it resolves to the inherited Property<double>
-                // description instead of this overload.
                 if (value < this.MinimumValue)
                 {
                     return string.Format(Resources.RangeRestrictedDoubleProperty_GetInvalidValueDescription_MinimumDescriptionString,
