@@ -126,7 +126,7 @@ namespace RALMEDEX.Utilities
                     this.OnItemsAdded(this, new ActiveUpdateList<T>.EventArgs(itemList));
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 // Any failure here is rewrapped, including one thrown by a handler. By then the
                 // item has already been added and stays in the list.
@@ -156,7 +156,7 @@ namespace RALMEDEX.Utilities
                     this.OnItemsAdded(this, new ActiveUpdateList<T>.EventArgs(collection));
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new ExceptionalList<T>.Exception("encountered problem adding range to active update list", e);
             }
@@ -189,7 +189,7 @@ namespace RALMEDEX.Utilities
                     this.OnItemsRemoved(this, new ActiveUpdateList<T>.EventArgs(clearedItemList));
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new ExceptionalList<T>.Exception("encountered problem clearing active update list", e);
             }
@@ -213,7 +213,7 @@ namespace RALMEDEX.Utilities
                     this.OnItemsAdded(this, new ActiveUpdateList<T>.EventArgs(collection));
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new ExceptionalList<T>.Exception("encountered problem inserting range in active update list", e);
             }
@@ -247,7 +247,7 @@ namespace RALMEDEX.Utilities
 
                 return removalHappened;
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new ExceptionalList<T>.Exception("encountered problem removing item from active update list", e);
             }
@@ -278,7 +278,7 @@ namespace RALMEDEX.Utilities
 
                 return removalCount;
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new ExceptionalList<T>.Exception("encountered problem removing all matching items from active update list", e);
             }
@@ -308,7 +308,7 @@ namespace RALMEDEX.Utilities
                     this.OnItemsRemoved(this, new ActiveUpdateList<T>.EventArgs(removedItemList));
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new ExceptionalList<T>.Exception("encountered problem removing item at specified index from active update list", e);
             }
@@ -337,7 +337,7 @@ namespace RALMEDEX.Utilities
                     this.OnItemsRemoved(this, new ActiveUpdateList<T>.EventArgs(removedItemList));
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new ExceptionalList<T>.Exception("encountered problem removing range from active update list", e);
             }

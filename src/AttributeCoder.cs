@@ -140,7 +140,7 @@ namespace RALMEDEX.Utilities
                 }
                 return returnValue;
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new Exceptional.Exception(Properties.Resources.AttributeCoder_DecodeAttributesExceptionString, e);
             }

@@ -36,7 +36,7 @@ namespace RALMEDEX.Utilities
                 }
                 return attributes[0];
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new Exceptional.Exception("encountered problem extracting attached \"" + typeof(AttributeType).ToString() + "\"attribute value from object " + (target != null ? "\"" + target.ToString() + "\"" : "<<NULL>>"), e);
             }
@@ -76,7 +76,7 @@ namespace RALMEDEX.Utilities
                     throw new Exceptional.Exception("attribute does not exist");
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new Exceptional.Exception("encountered problem extracting attached XML tag attribute values from property " + (propertyName != null ? "\"" + propertyName + "\"" : "<<NULL>>") + " on object " + (propertyContainer != null ? "\"" + propertyContainer.ToString() + "\"" : "<<NULL>>"), e);
             }
@@ -117,7 +117,7 @@ namespace RALMEDEX.Utilities
                 }
                 return attributes[0];
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new Exceptional.Exception("encountered problem extracting attached XML tag attribute value from property " + (propertyName != null ? "\"" + propertyName + "\"" : "<<NULL>>") + " on object " + (propertyContainer != null ? "\"" + propertyContainer.ToString() + "\"" : "<<NULL>>"), e);
             }
