@@ -82,9 +82,9 @@ namespace RALMEDEX.Utilities
                     builder.Append(SepStr);
                 }
 
-                // A null element throws NullReferenceException here. Nested collections print
-                // through their own ToString, not recursively.
-                builder.Append(obj.ToString());
+                // A null element renders as "<null>", like a null container. Nested collections
+                // print through their own ToString, not recursively.
+                builder.Append(obj == null ? "<null>" : obj.ToString());
                 first = true;
             }
 

@@ -31,6 +31,7 @@ namespace RALMEDEX.Utilities.Tests
             Assert.Equal("(1, 2, 3)", ArrayToString.ArrayObjectToString(new[] { 1, 2, 3 }));
             Assert.Equal("[a|b]", ArrayToString.ArrayObjectToString(new List<string> { "a", "b" }, "[", "|", "]"));
             Assert.Equal("()", ArrayToString.ArrayObjectToString(new int[0]));
+            Assert.Equal("(a, <null>)", ArrayToString.ArrayObjectToString(new[] { "a", null }));
             Assert.Equal("<null>", ArrayToString.ArrayObjectToString(null));
             Assert.Equal("abc", ArrayToString.ArrayObjectToString("abc"));
             Assert.Equal("42", ArrayToString.ArrayObjectToString(42));
