@@ -12,7 +12,7 @@ namespace RALMEDEX.Utilities
     /// </summary>
     public class PropertyComparer<T> : IComparer<T>
     {
-        private readonly IComparer comparer;
+        private IComparer comparer;
         private PropertyDescriptor propertyDescriptor;
         private int reverse;
 
@@ -23,8 +23,8 @@ namespace RALMEDEX.Utilities
             Type comparerForPropertyType =
                 typeof(Comparer<>).MakeGenericType(
                     new Type[] { property.PropertyType } );
-            // The comparer is chosen once, for the constructor's property type.
-            // SetPropertyAndDirection keeps it, so a new property must have the same type.
+            // The comparer is chosen for the property's type. SetPropertyAndDirection chooses it
+            // anew, so a new property may have another type.
             this.comparer =
                 (IComparer)comparerForPropertyType.InvokeMember(
                     "Default",
@@ -45,6 +45,7 @@ namespace RALMEDEX.Utilities
         private void SetPropertyDescriptor( PropertyDescriptor descriptor )
         {
             this.propertyDescriptor = descriptor;
+            this.comparer = new PropertyComparer<T>( descriptor, ListSortDirection.Ascending ).comparer;
         }
 
         private void SetListSortDirection( ListSortDirection direction )

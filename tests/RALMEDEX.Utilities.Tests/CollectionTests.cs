@@ -48,6 +48,13 @@ namespace RALMEDEX.Utilities.Tests
             comparer.SetPropertyAndDirection(length, ListSortDirection.Descending);
             words.Sort(comparer);
             Assert.Equal(new[] { "ccc", "bb", "a" }, words);
+
+            var pairs = new List<KeyValuePair<string, int>> { new KeyValuePair<string, int>("a", 1), new KeyValuePair<string, int>("b", 2) };
+            var pairProperties = TypeDescriptor.GetProperties(typeof(KeyValuePair<string, int>));
+            var byValueThenKey = new PropertyComparer<KeyValuePair<string, int>>(pairProperties["Value"], ListSortDirection.Descending);
+            byValueThenKey.SetPropertyAndDirection(pairProperties["Key"], ListSortDirection.Descending);
+            pairs.Sort(byValueThenKey);
+            Assert.Equal(new[] { "b", "a" }, pairs.Select(p => p.Key));
         }
 
         [Fact]
