@@ -69,14 +69,14 @@ namespace RALMEDEX.Utilities
             int Length = NumPoints - zeroOffsetPoints;
 
             ulong points = (ulong)Length;
-            // An empty or reversed window, or one longer than the data, leaves the data unzeroed
-            // and returns the input array itself.
+            // An empty or reversed window, or one that runs outside the data, leaves the data
+            // unzeroed and returns the input array itself.
             if (Length <= 0)
             {
                 return euData;
             }
 
-            if (Length > euData.Length)
+            if (zeroOffsetPoints < 0 || NumPoints > euData.Length)
             {
                 return euData;
             }

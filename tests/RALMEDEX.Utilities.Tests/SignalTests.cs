@@ -73,6 +73,8 @@ namespace RALMEDEX.Utilities.Tests
             Assert.Equal(new double[] { -1, 1, 8, 18 }, DataConditioning.GetAverageOverTimeEuData(data, 1, 2, -2, 0));
             Assert.Same(data, DataConditioning.GetAverageOverTimeEuData(data, 1, 2, 0, -1));
             Assert.Same(data, DataConditioning.GetAverageOverTimeEuData(data, 1, 2, -2, 3));
+            Assert.Same(data, DataConditioning.GetAverageOverTimeEuData(data, 1, 0, -1, 0));
+            Assert.Same(data, DataConditioning.GetAverageOverTimeEuData(data, 1, 3, 0, 2));
         }
 
         [Fact]
