@@ -145,7 +145,7 @@ namespace RALMEDEX.Utilities.Tests
         {
             var line = Enumerable.Range(0, 6).Select(i => 2.0 * i).ToArray();
             Assert.All(new Differentiation(line, 1000).Range, v => Assert.Equal(2000, v, 9));
-            Assert.Equal(new[] { 0.001, 0.003, 0.004 }, new Integration(new[] { 2.0, 2.0, 2.0 }, 1000).Range.Select(v => System.Math.Round(v, 9)));
+            Assert.Equal(new[] { 0, 0.002, 0.004 }, new Integration(new[] { 2.0, 2.0, 2.0 }, 1000).Range.Select(v => System.Math.Round(v, 9)));
             Assert.Equal(new[] { 0, 2, 4, 6, 8, 10.0 }, line);
         }
 

@@ -129,26 +129,25 @@ namespace RALMEDEX.Utilities.Math.Nhtsa
 						rangeList = ( this.Domain as System.ICloneable ).Clone() as IList<double>
 					;
 
-					// The first trapezoid counts the first sample with half weight, so the running
-					// sum starts at y[0] * h / 2 rather than zero.
-					rangeList[ 0 ] = this.Domain[ 0 ] * AUX_Half_Sampling_Frequency;
+					// The integral up to the first sample is zero.
+					rangeList[ 0 ] = 0.0;
 
 					// start at 2nd element (index 1) and finish at next to 2nd last element
 					for( int index = 1; index < iMax; index++ )
 					{
-						// Each inner sample adds full weight (2 * h / 2 = h) to the running sum
+						// Each step adds the trapezoid (y[i - 1] + y[i]) * h / 2 to the running sum
 						// read from the clone, so this loop must run in increasing index order. At
-						// 1000 Hz, y = 2, 2, 2 gives 0.001, 0.003, 0.004.
+						// 1000 Hz, y = 2, 2, 2 gives 0, 0.002, 0.004.
 						rangeList[ index ] =
 							rangeList[ index - 1 ] +
-							( 2.0 * this.Domain[ index ] * AUX_Half_Sampling_Frequency )
+							( ( this.Domain[ index - 1 ] + this.Domain[ index ] ) * AUX_Half_Sampling_Frequency )
 							// f(X + h) =(approx.) f(X) + (  f'(X) * h )
 						;
 					}
 					// last element
 					rangeList[ iMax ] =
 						rangeList[ iMax - 1 ] +
-						( this.Domain[ iMax ] * AUX_Half_Sampling_Frequency )
+						( ( this.Domain[ iMax - 1 ] + this.Domain[ iMax ] ) * AUX_Half_Sampling_Frequency )
 					;
 
 					return rangeList;
