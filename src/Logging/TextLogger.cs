@@ -189,7 +189,8 @@ namespace RALMEDEX.Utilities.Logging
                 this.TerminateWriteCycle = false;
                 this.FullLogFileName = fullLogFileName;
                 this.WriteQueue = writeQueue;
-                this.CycleTrigger = new AutoResetEvent(false);
+                // a queue taken over from an ended cycle may hold messages, which wake this one
+                this.CycleTrigger = new AutoResetEvent(writeQueue.Count > 0);
                 this.CycleCompletionTrigger = new AutoResetEvent(false);
                 this.OnWriteCycleTermination = onWriteCycleTermination;
                 this.OnWriteCycleException = onWriteCycleException;
@@ -222,8 +223,8 @@ namespace RALMEDEX.Utilities.Logging
         #region StartNewWriteCycle(...) : method
         /// <summary>
         /// Runs on a thread pool thread and blocks inside QueueWriteCycle for the life of the
-        /// cycle. The old cycle is ended under its queue lock so no message is enqueued while the
-        /// switch happens.
+        /// cycle. The old cycle is ended under its queue lock, and the new cycle takes over its
+        /// queue, so a message enqueued after the old cycle's last pass is written by the new one.
         /// </summary>
         protected void StartNewWriteCycle(string logPathname)
         {
@@ -239,7 +240,7 @@ namespace RALMEDEX.Utilities.Logging
                     {
                         EndCurrentWriteCycle();
                     }
-                    QueueWriteCycle(CurrentLoggingCycle = new WriteCycleHandle(logPathname, new Queue<string>() /* string:written text line */, null, this.OnWriteException, false));
+                    QueueWriteCycle(CurrentLoggingCycle = new WriteCycleHandle(logPathname, CurrentLoggingCycle.WriteQueue, null, this.OnWriteException, false));
                 }
                 else
                 {
@@ -269,7 +270,8 @@ namespace RALMEDEX.Utilities.Logging
                 {
                     // The move happens only after the writer loop has drained and exited, so the
                     // file is not open for writing. The finally block always records the new path,
-                    // which starts a fresh cycle even if the move fails.
+                    // clearing the old one first, which starts a fresh cycle even if the move fails
+                    // or the path is the current one.
                     this.CurrentLoggingCycle.OnWriteCycleTermination = (Queue<string> /* written text line */writeQueue) =>
                     {
                         try
@@ -300,7 +302,7 @@ namespace RALMEDEX.Utilities.Logging
                         }
                         finally
                         {
-                            this.LogPathname = newPathName;
+                            this._LogPathname = null; this.LogPathname = newPathName;
                         }
                     };
 
@@ -471,11 +473,11 @@ namespace RALMEDEX.Utilities.Logging
                 {
                     writeCycle.OnWriteCycleException(new ApplicationException("encountered problem processing text logger queue", ex));
                 }
-                // The cycle restarts recursively after an exception unless
+                // The cycle restarts on a fresh thread pool item after an exception unless
                 // TerminateCycleOnException is set; handles made here set it to false.
                 if (!writeCycle.TerminateCycleOnException)
                 {
-                    QueueWriteCycle(writeCycle);
+                    ThreadPool.QueueUserWorkItem((object state) => QueueWriteCycle(writeCycle));
                 }
             }
         }
@@ -532,8 +534,8 @@ namespace RALMEDEX.Utilities.Logging
         {
             try
             {
-                // Messages sent before the background cycle has started are dropped.
-                if (this.CurrentLoggingCycle == null) { return; }
+                // Messages sent before the background cycle has started wait for it.
+                SpinWait.SpinUntil(() => this.CurrentLoggingCycle != null);
                 lock (CurrentLoggingCycle.WriteQueue)
                 {
                     this.CurrentLoggingCycle.WriteQueue.Enqueue(message);
@@ -552,7 +554,8 @@ namespace RALMEDEX.Utilities.Logging
         {
             try
             {
-                // Throws when no cycle has started yet, because CurrentLoggingCycle is still null.
+                // Waits for the background cycle when it has not started yet.
+                SpinWait.SpinUntil(() => this.CurrentLoggingCycle != null);
                 lock (CurrentLoggingCycle.WriteQueue)
                 {
                     this.EndCurrentWriteCycle();

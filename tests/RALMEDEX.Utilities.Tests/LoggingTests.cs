@@ -23,7 +23,13 @@ namespace RALMEDEX.Utilities.Tests
         public void Dispose()
         {
             APILogger.Writer = null;
-            Directory.Delete(this.folder, true);
+            // a disposed logger's last pass may still be writing in the folder
+            WaitFor(() =>
+            {
+                try { Directory.Delete(this.folder, true); }
+                catch (IOException) { }
+                return !Directory.Exists(this.folder);
+            });
         }
 
         private static void WaitFor(Func<bool> condition)
@@ -35,12 +41,26 @@ namespace RALMEDEX.Utilities.Tests
             Assert.True(condition());
         }
 
+        // Reads as the logger's writer lets it, so a poll never makes one of its opens fail.
+        private static string ReadShared(string path)
+        {
+            using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+
         private class StartedTextLogger : TextLogger
         {
-            public StartedTextLogger(string logPathname, Int32 maxLogFileSize)
-                : base(logPathname, null, maxLogFileSize)
+            public StartedTextLogger(string logPathname, Int32 maxLogFileSize, WriteCycleExceptionHandler onWriteException = null)
+                : base(logPathname, onWriteException, maxLogFileSize)
             {
                 WaitFor(() => this.CurrentLoggingCycle != null);
+            }
+
+            public object Cycle
+            {
+                get { return this.CurrentLoggingCycle; }
             }
         }
 
@@ -96,11 +116,52 @@ namespace RALMEDEX.Utilities.Tests
                 logger.LogStartMessage = "start\n";
                 logger.LogMessage("one\n");
                 logger.LogMessage("two\n");
-                WaitFor(() => File.Exists(first) && File.ReadAllText(first) == "start\none\ntwo\n");
+                WaitFor(() => File.Exists(first) && ReadShared(first) == "start\none\ntwo\n");
 
+                var cycle = logger.Cycle;
                 logger.MoveLogTo(second);
-                WaitFor(() => !File.Exists(first) && File.Exists(second) && logger.LogPathname == second);
-                Assert.Equal("start\none\ntwo\n", File.ReadAllText(second));
+                WaitFor(() => !File.Exists(first) && File.Exists(second) && logger.LogPathname == second && logger.Cycle != cycle);
+                Assert.Equal("start\none\ntwo\n", ReadShared(second));
+
+                cycle = logger.Cycle;
+                logger.MoveLogTo(second);
+                WaitFor(() => logger.Cycle != cycle);
+                logger.LogMessage("three\n");
+                WaitFor(() => ReadShared(second) == "start\none\ntwo\nthree\n");
+            }
+        }
+
+        [Fact]
+        public void TextLoggerTakesAMessageOrDisposalRightAfterConstruction()
+        {
+            new TextLogger(Path.Combine(this.folder, "unused.log"), null).Dispose();
+
+            string log = Path.Combine(this.folder, "early.log");
+            using (var logger = new TextLogger(log, null))
+            {
+                logger.LogMessage("early\n");
+                WaitFor(() => File.Exists(log) && ReadShared(log) == "early\n");
+            }
+        }
+
+        [Fact]
+        public void TextLoggerReportsAFileItCannotOpenAndWritesOnceItCan()
+        {
+            string missing = Path.Combine(this.folder, "missing"), log = Path.Combine(missing, "late.log");
+            var stackDepths = new List<int>();
+            using (var logger = new StartedTextLogger(log, 1000000, ex => stackDepths.Add(new System.Diagnostics.StackTrace().FrameCount)))
+            {
+                for (int i = 1; i <= 3; i++)
+                {
+                    logger.LogMessage(i + "\n");
+                    WaitFor(() => stackDepths.Count == i);
+                }
+                // a restart after a failure starts afresh instead of one frame deeper
+                Assert.Equal(stackDepths[1], stackDepths[2]);
+
+                Directory.CreateDirectory(missing);
+                logger.LogMessage("4\n");
+                WaitFor(() => File.Exists(log) && ReadShared(log) == "1\n2\n3\n4\n");
             }
         }
 
