@@ -629,6 +629,7 @@ namespace RALMEDEX.Utilities.Logging
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.Message);
+                throw new ApplicationException("encountered problem decompressing log file " + (FileName != null ? ("\"" + FileName + "\"") : "<NULL>"), ex);
             }
         }
 
