@@ -47,7 +47,7 @@ namespace RALMEDEX.Utilities
                     QueueSum -= removed;
                 }
 
-                return QueueSum / (double)queue.Count;
+                return QueueSum / queue.Count;
             }
 
         }
@@ -61,7 +61,7 @@ namespace RALMEDEX.Utilities
             lock (QueueLock)
             {
                 // An empty queue gives 0 / 0, which is NaN for doubles.
-                return QueueSum / (double)queue.Count;
+                return QueueSum / queue.Count;
             }
         }
 

@@ -111,7 +111,7 @@ namespace RALMEDEX.Utilities
                     {
                         // The Int64 round trip lets the signed offset be added to the unsigned
                         // position. The offset is already known to be non-negative here.
-                        averagedValues[idxPos] = (double)windowValues[(UInt64)(((Int64)idxPos) + arrayIndexOffset)];
+                        averagedValues[idxPos] = windowValues[(UInt64)(((Int64)idxPos) + arrayIndexOffset)];
                     }
                     // The cast drops the fraction toward zero, so a mean of -3.7 becomes -3.
                     return (short)(averagedValues.Average());
@@ -156,7 +156,7 @@ namespace RALMEDEX.Utilities
                 {
                     for (UInt64 idxPos = 0; idxPos < arrayElementCount; idxPos++)
                     {
-                        averagedValues[idxPos] = (double)windowValues[(UInt64)(((Int64)idxPos) + arrayIndexOffset)];
+                        averagedValues[idxPos] = windowValues[(UInt64)(((Int64)idxPos) + arrayIndexOffset)];
                     }
                     return (short)(averagedValues.Average());
                 }

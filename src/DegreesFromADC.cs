@@ -26,7 +26,7 @@ namespace RALMEDEX.Utilities
         {
             // 57.29577951308232 is 180 / pi and turns radians into degrees, so Sxyz 0.5 with SG 1
             // gives 30. A ratio beyond ±1, or SG of zero, makes the result NaN.
-            return 57.29577951308232 * System.Math.Asin((double)Sxyz / (double)SG);
+            return 57.29577951308232 * System.Math.Asin(Sxyz / SG);
         }
     }
 }
