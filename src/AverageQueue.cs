@@ -43,8 +43,7 @@ namespace RALMEDEX.Utilities
 
                 if (queue.Count > QueueLength)
                 {
-                    var removed = queue.Dequeue();
-                    QueueSum -= removed;
+                    QueueSum -= queue.Dequeue();
                 }
 
                 return QueueSum / queue.Count;

@@ -46,9 +46,7 @@ namespace RALMEDEX.Utilities
                 return euData;
             }
 
-            ChannelFilter cfc = ChannelFilter.AdHoc;
-            int CFC_adhoc = filterRate;
-            return new FilterUtility() { Cfc = cfc, AdHocFrequency = CFC_adhoc, SampleRate = sampleRate }.ApplyFilter(euData);
+            return new FilterUtility() { Cfc = ChannelFilter.AdHoc, AdHocFrequency = filterRate, SampleRate = sampleRate }.ApplyFilter(euData);
         }
 
         //Zeros data to average over a specific time interval
@@ -68,7 +66,6 @@ namespace RALMEDEX.Utilities
 
             int Length = NumPoints - zeroOffsetPoints;
 
-            ulong points = (ulong)Length;
             // An empty or reversed window, or one that runs outside the data, leaves the data
             // unzeroed and returns the input array itself.
             if (Length <= 0)
@@ -82,7 +79,7 @@ namespace RALMEDEX.Utilities
             }
 
 
-            double[] EuOffsetData = new double[points];
+            double[] EuOffsetData = new double[Length];
             int k = 0;
 
             for (int i = zeroOffsetPoints; i < NumPoints; i++)

@@ -34,9 +34,7 @@ namespace RALMEDEX.Utilities
             double mx = data.Max();
             double mn = data.Min();
 
-            double result = mx > System.Math.Abs(mn) ? mx : mn;
-
-            return result;
+            return mx > System.Math.Abs(mn) ? mx : mn;
 
         }
 
@@ -76,9 +74,7 @@ namespace RALMEDEX.Utilities
             }
 
             // When two windows have equal integrals, the one enumerated later wins.
-            var widestPulse = t_data.Aggregate((x, y) => x.Value > y.Value ? x : y);
-
-            return widestPulse;
+            return t_data.Aggregate((x, y) => x.Value > y.Value ? x : y);
         }
 
         /// <returns>The the time of the widest pulse and value of the integral</returns>

@@ -276,11 +276,9 @@ namespace RALMEDEX.Utilities.Logging
                     // else, ignore the parameter.
                 }
 
-                var formattedMessage = builder.ToString();
-
                 // With Writer null this throws NullReferenceException, which is caught and sent to
                 // Trace, so nothing is written.
-                Writer(formattedMessage);
+                Writer(builder.ToString());
             }
             catch (Exception e)
             {
