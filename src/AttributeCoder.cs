@@ -183,7 +183,7 @@ namespace RALMEDEX.Utilities
         {
             try
             {
-                var channelResult = new List<TargetType>();
+                var matchingTargets = new List<TargetType>();
                 // Enum.GetValues requires TargetType to be an enumeration. Every member is
                 // decoded, and DecodeAttributeValue throws for a member without the attribute, so
                 // one untagged member makes every lookup fail.
@@ -198,13 +198,13 @@ namespace RALMEDEX.Utilities
                         ? this.areAttributeValuesEqual.Invoke(specifiedAttributeValue, attributeValue)
                         : specifiedAttributeValue.Equals(attributeValue))
                     {
-                        channelResult.Add(enumerationRunTimeValue);
+                        matchingTargets.Add(enumerationRunTimeValue);
                     }
                 }
                 // An empty result is thrown as an error, so callers never receive an empty list.
-                if (0 < channelResult.Count)
+                if (0 < matchingTargets.Count)
                 {
-                    return channelResult;
+                    return matchingTargets;
                 }
                 else
                 {

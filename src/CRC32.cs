@@ -16,7 +16,7 @@ namespace RALMEDEX.Utilities
         {
             // Builds the 256-entry table for the reflected CRC-32 polynomial, rebuilt on every
             // call.
-            var m_checksumTable = Enumerable.Range(0, 0x100).Select(i =>
+            var checksumTable = Enumerable.Range(0, 0x100).Select(i =>
             {
                 var checksumRegister = (uint)i;
                 for (var bitPosition = 0; bitPosition < 8; bitPosition++)
@@ -42,7 +42,7 @@ namespace RALMEDEX.Utilities
                         byteStream.Aggregate(
                             UInt32.MaxValue,
                             (checksumRegister, currentByte) =>
-                                (m_checksumTable[
+                                (checksumTable[
                                     (Byte)(checksumRegister & 0xFF) ^ Convert.ToByte(currentByte)
                                     ] ^ (checksumRegister >> 8)
                                 )

@@ -60,11 +60,11 @@ namespace RALMEDEX.Utilities
             // Example: trigger sample 1000, start -0.5 s, end 0 s at 1000 Hz gives start index 500
             // and end index 1000. Samples 500 to 999 are averaged, and that mean is subtracted
             // from every sample.
-            int zeroOffsetPoints = (int)(triggerSample + (startTime * sampleRate));
+            int startIndex = (int)(triggerSample + (startTime * sampleRate));
 
-            int NumPoints = (int)(zeroOffsetPoints + zeroOffsetTime * sampleRate);
+            int endIndex = (int)(startIndex + zeroOffsetTime * sampleRate);
 
-            int Length = NumPoints - zeroOffsetPoints;
+            int Length = endIndex - startIndex;
 
             // An empty or reversed window, or one that runs outside the data, leaves the data
             // unzeroed and returns the input array itself.
@@ -73,7 +73,7 @@ namespace RALMEDEX.Utilities
                 return euData;
             }
 
-            if (zeroOffsetPoints < 0 || NumPoints > euData.Length)
+            if (startIndex < 0 || endIndex > euData.Length)
             {
                 return euData;
             }
@@ -82,7 +82,7 @@ namespace RALMEDEX.Utilities
             double[] EuOffsetData = new double[Length];
             int k = 0;
 
-            for (int i = zeroOffsetPoints; i < NumPoints; i++)
+            for (int i = startIndex; i < endIndex; i++)
             {
                 EuOffsetData[k] = euData[i];
                 k++;

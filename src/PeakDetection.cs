@@ -52,7 +52,7 @@ namespace RALMEDEX.Utilities
         /// <returns>The index of the start of the widest pulse and value of the integral</returns>
         public static KeyValuePair<UInt64,double> GetWidestPulse(double[] data, double sampleRate, int windowSizeMs)
         {
-            Dictionary<UInt64, double> t_data = new Dictionary<UInt64, double>();
+            Dictionary<UInt64, double> windowIntegrals = new Dictionary<UInt64, double>();
 
             // Window length in samples, at least 1. Example: 10000 Hz with 5 ms gives 50.
             int sampleSize = (int)(sampleRate * windowSizeMs / 1000d);
@@ -66,7 +66,7 @@ namespace RALMEDEX.Utilities
             for (int i = 0; i < data.Length;)
             {
                 // The absolute value lets negative pulses compete with positive ones.
-                t_data.Add((ulong)i, System.Math.Abs(Integral.DefIntegral(data.Skip(i).Take(sampleSize).ToArray(), 0, Int32.MaxValue)));
+                windowIntegrals.Add((ulong)i, System.Math.Abs(Integral.DefIntegral(data.Skip(i).Take(sampleSize).ToArray(), 0, Int32.MaxValue)));
                 i += sampleSize;
 
                 if (i > data.Length)
@@ -74,7 +74,7 @@ namespace RALMEDEX.Utilities
             }
 
             // When two windows have equal integrals, the one enumerated later wins.
-            return t_data.Aggregate((x, y) => x.Value > y.Value ? x : y);
+            return windowIntegrals.Aggregate((x, y) => x.Value > y.Value ? x : y);
         }
 
         /// <returns>The the time of the widest pulse and value of the integral</returns>

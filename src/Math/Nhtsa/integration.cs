@@ -122,7 +122,7 @@ namespace RALMEDEX.Utilities.Math.Nhtsa
 					// This value is 1 / (2 * rate), half the sample interval, the trapezoid
 					// weight; at 1000 Hz it is 0.0005 s.
 					double
-						AUX_Half_Sampling_Frequency = 1.0 / ( this.SampleRate * 2.0 )
+						AUX_Half_Sampling_Interval = 1.0 / ( this.SampleRate * 2.0 )
 					;
 
 					IList<double>
@@ -140,14 +140,14 @@ namespace RALMEDEX.Utilities.Math.Nhtsa
 						// 1000 Hz, y = 2, 2, 2 gives 0, 0.002, 0.004.
 						rangeList[ index ] =
 							rangeList[ index - 1 ] +
-							( ( this.Domain[ index - 1 ] + this.Domain[ index ] ) * AUX_Half_Sampling_Frequency )
+							( ( this.Domain[ index - 1 ] + this.Domain[ index ] ) * AUX_Half_Sampling_Interval )
 							// f(X + h) =(approx.) f(X) + (  f'(X) * h )
 						;
 					}
 					// last element
 					rangeList[ iMax ] =
 						rangeList[ iMax - 1 ] +
-						( ( this.Domain[ iMax - 1 ] + this.Domain[ iMax ] ) * AUX_Half_Sampling_Frequency )
+						( ( this.Domain[ iMax - 1 ] + this.Domain[ iMax ] ) * AUX_Half_Sampling_Interval )
 					;
 
 					return rangeList;
